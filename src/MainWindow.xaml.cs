@@ -9,7 +9,6 @@ using CymeLio.Helpers;
 using CymeLio.Controls;
 using CymeLio.Model;
 using CymeLio.Modules.HG;
-using CymeLio.Model.SetItems;
 using Microsoft.Win32;
 using System.IO;
 using System.ComponentModel;
@@ -116,13 +115,15 @@ namespace CymeLio
             }
 
             // Setting the property rather than the field runs its setter, so the port is closed
-            // and reopened and the 'serialport' setting is rewritten with this number. Only 1 to 4
-            // are mapped, so a saved port 5 to 8 that opened leaves every Port menu item
-            // unchecked.
+            // and reopened and the 'serialport' setting is rewritten with this number.
             if (sp == 1) Com1 = true;
             else if (sp == 2) Com2 = true;
             else if (sp == 3) Com3 = true;
             else if (sp == 4) Com4 = true;
+            else if (sp == 5) Com5 = true;
+            else if (sp == 6) Com6 = true;
+            else if (sp == 7) Com7 = true;
+            else if (sp == 8) Com8 = true;
         }
 
         /// <summary>
@@ -405,7 +406,7 @@ namespace CymeLio
         private bool com1;
 
         /// <summary>
-        /// The constructor sets this and Com2 to Com4 from the startup port. Port numbers and
+        /// The constructor sets this and Com2 to Com8 from the startup port. Port numbers and
         /// setting values match the property names; for example, Com3 opens COM3 and stores "3".
         /// </summary>
         public bool Com1

@@ -478,7 +478,7 @@ namespace CymeLio.Model
             if (Enum.IsDefined(typeof(EnumIdozona), (int)s[5]))
                 Idozona = (EnumIdozona)s[5];
             else
-                throw new Helpers.CymeLioException("Hiba adatfeldolgozás közben");
+                throw new CymeLio.Helpers.CymeLioException("Hiba adatfeldolgozás közben");
 
             // The method never returns false: it either returns true or throws.
             return true;

@@ -450,8 +450,8 @@ namespace CymeLio.Model
             // The top two bits of byte 1 select the striking mode. B61Master and B61Slave are
             // never produced here, so a round trip reads them back as Nincs.
             if (bitsByte1[1] == '0' && bitsByte1[0] == '0') HarangFelreveres = EnumHarangFelreveres.Nincs;
-            if (bitsByte1[1] == '0' && bitsByte1[0] == '1') HarangFelreveres = EnumHarangFelreveres.Egesz;
-            if (bitsByte1[1] == '1' && bitsByte1[0] == '0') HarangFelreveres = EnumHarangFelreveres.Negyed;
+            if (bitsByte1[1] == '0' && bitsByte1[0] == '1') HarangFelreveres = EnumHarangFelreveres.Negyed;
+            if (bitsByte1[1] == '1' && bitsByte1[0] == '0') HarangFelreveres = EnumHarangFelreveres.Egesz;
             if (bitsByte1[1] == '1' && bitsByte1[0] == '1') HarangFelreveres = EnumHarangFelreveres.Felvaltva;
             ModSzoftveres = bitsByte2[7] == '1';
             // Bit 1 of byte 2 means summer only and bit 0 means winter only; if both are set,
