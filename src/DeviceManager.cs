@@ -161,22 +161,25 @@ namespace CymeLio
 
         public Boolean selectAndTestPort(int i)
         {
-            try
+            lock (monitor)
             {
-                if (port.IsOpen)
-                    port.Close();
-            }
-            catch { }
+                try
+                {
+                    if (port.IsOpen)
+                        port.Close();
+                }
+                catch { }
 
-            try
-            {
-                port.PortName = "COM" + i;
-                port.Open();
+                try
+                {
+                    port.PortName = "COM" + i;
+                    port.Open();
 
-                return true;
-            }
-            catch {
-                return false;
+                    return true;
+                }
+                catch {
+                    return false;
+                }
             }
         }
 

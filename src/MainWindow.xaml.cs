@@ -207,8 +207,15 @@ namespace CymeLio
                 saveAsMenuItem_Click(this, null);
             else
             {
-                String data= CurrentModule.Controller.SaveFile();
-                File.WriteAllText(CurrentModule.CurrentFile,data);
+                try
+                {
+                    String data= CurrentModule.Controller.SaveFile();
+                    File.WriteAllText(CurrentModule.CurrentFile,data);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.ToString(), "Hiba mentés közben");
+                }
             }
         }
 
@@ -217,18 +224,18 @@ namespace CymeLio
             SaveFileDialog save = new SaveFileDialog();
             
             save.Filter = CurrentModule.Extension;
-            save.DefaultExt = ".KON";
+            save.DefaultExt = CurrentModule.Extension == null ? null : CurrentModule.Extension.Substring(CurrentModule.Extension.LastIndexOf('.'));
             save.AddExtension = true;
             
             if (save.ShowDialog() == true)
             {
                 try
                 {
-                    // Content is produced before CurrentFile changes, so an exception from
-                    // SaveFile leaves the previous path in place.
+                    // CurrentFile changes only after the file is written, so an exception from
+                    // SaveFile or the write leaves the previous path in place.
                     String data = CurrentModule.Controller.SaveFile();
-                    CurrentModule.CurrentFile = save.FileName;
                     File.WriteAllText(save.FileName, data);
+                    CurrentModule.CurrentFile = save.FileName;
 
                     if (PropertyChanged != null) PropertyChanged(this, new PropertyChangedEventArgs("TitleData"));
                 }

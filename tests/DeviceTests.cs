@@ -1,4 +1,6 @@
 using CymeLio.Helpers;
+using CymeLio.Model;
+using CymeLio.Model.Helpers;
 using Xunit;
 
 namespace CymeLio.Tests
@@ -17,6 +19,15 @@ namespace CymeLio.Tests
             Assert.Equal(255, DeviceHelper.FromBinary("11111111"));
             Assert.Equal(1, DeviceHelper.FromBinary("100000001"));
             Assert.Equal(0, DeviceHelper.FromBinary(""));
+        }
+
+        [Fact]
+        public void NullableEnumListsItsMembers()
+        {
+            EnumerationExtension.EnumerationMember[] members = (EnumerationExtension.EnumerationMember[])new EnumerationExtension(typeof(EnumIdozona?)).ProvideValue(null);
+            Assert.Equal(3, members.Length);
+            Assert.Equal(EnumIdozona.UTC1, members[1].Value);
+            Assert.Equal("Közép-európai idő, Budapest, UTC+1", members[1].Description);
         }
 
         [Fact]

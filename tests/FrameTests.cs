@@ -108,6 +108,13 @@ namespace CymeLio.Tests
             Assert.True(read.FelreveresH6);
             Assert.False(read.FelreveresH5 || read.FelreveresH7 || read.FelreveresH8);
 
+            // Loading night silence from the device also announces its inverse.
+            List<string> raised = new List<string>();
+            read = new KongatoData();
+            read.PropertyChanged += (o, e) => raised.Add(e.PropertyName);
+            read.UpdateFromDataString("k" + sent.CreateDataString());
+            Assert.Contains("EjszakaNincsTiltas", raised);
+
             foreach (EnumHarangFelreveres mod in new[] { EnumHarangFelreveres.Nincs, EnumHarangFelreveres.Egesz, EnumHarangFelreveres.Negyed, EnumHarangFelreveres.Felvaltva })
             {
                 sent.HarangFelreveres = mod;

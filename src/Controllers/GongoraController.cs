@@ -163,11 +163,13 @@ namespace CymeLio.Controllers
                 }
                 catch (CymeLioException ex)
                 {
-                    State = EnumState.ReadError;
+                    State = EnumState.WriteError;
                     Comment = ex.Message;
                 }
                 catch (Exception ex)
                 {
+                    State = EnumState.WriteError;
+                    Comment = ex.Message;
                 }
             });
 

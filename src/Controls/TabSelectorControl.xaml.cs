@@ -52,8 +52,9 @@ namespace CymeLio.Controls {
         }
 
         private void tabControl_SelectionChanged(object sender, SelectionChangedEventArgs e) {
-            // Assumes every tab holds a Modul in its Tag; a selection with no added item would
-            // throw here.
+            // Selection changes of lists inside a tab bubble up to here too; only the tab control's
+            // own change picks a module. Every tab holds a Modul in its Tag.
+            if (e.OriginalSource != tabControl) return;
             Modul m = (Modul)(e.AddedItems[0] as TabItem).Tag;
             SelectedModul = m;
             if (SelectionChanged != null) SelectionChanged(this, new TabSelectionEventArgs() { Modul = m });

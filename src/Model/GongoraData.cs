@@ -207,7 +207,7 @@ namespace CymeLio.Model
 		/// that is too short or lacks the 'r' throws instead of returning false.
 		/// </summary>
 		public bool UpdateFromDataString(string s) {
-			if (s.Length<268+1 || s[0]!='r') throw new CymeLio.Helpers.CymeLioException("Hibás adat");
+			if (s.Length<269+1 || s[0]!='r') throw new CymeLio.Helpers.CymeLioException("Hibás adat");
 			// All offsets below are relative to the string without the 'r' marker.
 			s=s.Substring(1);
 			pinConfigs=new List<MidiPinConfig>();

@@ -281,7 +281,7 @@ namespace CymeLio.Model
         public bool EjszakaiTiltas
         {
             get { return ejszakaiTiltas; }
-            set { if (ejszakaiTiltas != value) { ejszakaiTiltas = value; if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("EjszakaiTiltas")); PropertyChanged(this, new PropertyChangedEventArgs("EjszakaBeallitasEnabled")); } } }
+            set { if (ejszakaiTiltas != value) { ejszakaiTiltas = value; if (PropertyChanged != null) { PropertyChanged(this, new PropertyChangedEventArgs("EjszakaiTiltas")); PropertyChanged(this, new PropertyChangedEventArgs("EjszakaNincsTiltas")); PropertyChanged(this, new PropertyChangedEventArgs("EjszakaBeallitasEnabled")); } } }
         }
 
         public bool IdoszamitasEnabled

@@ -30,21 +30,18 @@ namespace CymeLio.Model.Helpers
                 if (_enumType == value)
                     return;
 
-                // Nullable enums are accepted, since the check uses the underlying type, but the
-                // nullable type itself is what gets stored.
+                // Nullable enums are accepted; their underlying enum type is what gets stored.
                 var enumType = Nullable.GetUnderlyingType(value) ?? value;
 
                 if (enumType.IsEnum == false)
                     throw new ArgumentException("Type must be an Enum.");
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            // If EnumType is nullable, Enum.GetValues throws at this point, even though the setter
-            // accepted it.
             var enumValues = Enum.GetValues(EnumType);
 
             return (from object enumValue in enumValues

@@ -135,7 +135,10 @@ namespace CymeLio.Modules.GPS
 
                     // Success is judged only by a PMTK echo among the last four replies.
                     if (reply.Contains("PMTK"))
+                    {
                         State = EnumState.Connected;
+                        communicationTimer.Start();
+                    }
                     else
                         State = EnumState.WriteError;
                 }
@@ -146,11 +149,13 @@ namespace CymeLio.Modules.GPS
                 }
                 catch (CymeLioException ex)
                 {
-                    State = EnumState.ReadError;
+                    State = EnumState.WriteError;
                     Comment = ex.Message;
                 }
                 catch (Exception ex)
                 {
+                    State = EnumState.WriteError;
+                    Comment = ex.Message;
                 }
             });
             t.Start();

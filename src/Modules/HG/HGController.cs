@@ -239,8 +239,8 @@ namespace CymeLio.Modules.HG
                     String writeOk = device.SendBytesAndWaitForContent(tmpWrite, 500);
                     String veracity = device.SendBytesAndWaitForContent(ReadChar, 500);
                     // Only the first 25 characters of the sent and read-back strings are compared.
-                    // Any difference means WriteError.
-                    if (tmpWrite.Substring(0, 25) == veracity.Substring(0, 25))
+                    // Any difference, or a shorter read-back, means WriteError.
+                    if (veracity.Length >= 25 && tmpWrite.Substring(0, 25) == veracity.Substring(0, 25))
                     {
                         State = EnumState.Connected;
                     }
@@ -254,7 +254,7 @@ namespace CymeLio.Modules.HG
                 }
                 catch (CymeLioException bex)
                 {
-                    State = EnumState.ReadError;
+                    State = EnumState.WriteError;
                     Comment = bex.Message;
                 }
                 catch (Exception ex)
@@ -517,16 +517,19 @@ namespace CymeLio.Modules.HG
                 }
                 catch (IOException)
                 {
+                    IsBusy = false;
                     State = EnumState.Disconnected;
                     Comment = "Hiba a COM port megnyitásakor";
                 }
                 catch (CymeLioException bex)
                 {
+                    IsBusy = false;
                     State = EnumState.ReadError;
                     Comment = bex.Message;
                 }
                 catch (Exception ex)
                 {
+                    IsBusy = false;
                     Control.showError(ex.ToString());
                 }
             }));
