@@ -474,7 +474,7 @@ namespace CymeLio.Controllers
 
                     // Two-step write. First the "W" command with a 100 ms wait, then the
                     // serialized settings with up to 500 ms for the reply.
-                    string written = device.SendBytesAndWaitForContent("W", 100);
+                    device.SendBytesAndWaitForContent("W", 100);
 
                     string outData = Data.CreateDataString();
 

@@ -145,9 +145,9 @@ namespace CymeLio.Controllers
                 {
                     Comment = "";
 
-                    string written = device.SendBytesAndWaitForContent("W", 100);
+                    device.SendBytesAndWaitForContent("W", 100);
 
-                    byte[] outData = (Data as GongoraData).CreateData();
+                    byte[] outData = GongoraData.CreateData();
 
                     string error = device.SendBytesAndWaitForContent(outData, 0, outData.Length, 5000);
 

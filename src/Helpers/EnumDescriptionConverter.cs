@@ -37,8 +37,7 @@ namespace CymeLio.Helpers
             try
             {
                 Enum myEnum = (Enum)value;
-                string description = GetEnumDescription(myEnum);
-                return description;
+                return GetEnumDescription(myEnum);
             }
             catch
             {

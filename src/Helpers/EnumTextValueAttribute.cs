@@ -61,9 +61,8 @@ namespace CymeLio.Helpers
                   // Unboxing to int works only for enums whose underlying type is int; a byte- or
                   // long-based enum throws InvalidCastException here.
                   int value = (int)info.GetValue(null);
-                  string strtext = attr.Text;
 
-                  list.Add(new EnumValueAndDescription(value, strtext));
+                  list.Add(new EnumValueAndDescription(value, attr.Text));
               }
             }
      

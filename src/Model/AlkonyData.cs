@@ -446,7 +446,7 @@ namespace CymeLio.Model
                 // Times are packed as hour * 4 + quarter index. For example 77 gives 77 % 4 = 1,
                 // so 15 minutes, and (77 - 1) / 4 = 19, so 19:15. Minutes that are not multiples
                 // of 15 cannot be represented.
-                BeOra = ((1 * beOrPerc - 0) / 4);
+                BeOra = beOrPerc / 4;
             }
             else
             {
@@ -465,7 +465,7 @@ namespace CymeLio.Model
 
                 // Óra
                 kiOrPerc -= (Byte)(KiPerc / 15);
-                KiOra = ((1 * kiOrPerc - 0) / 4);
+                KiOra = kiOrPerc / 4;
             }
             else
             {
@@ -525,7 +525,7 @@ namespace CymeLio.Model
             // Frame layout: o1 = flags and region, o2 = daylight-saving mode, o3/o4 = on/off time
             // in quarter hours, then the time zone byte, padded with 27 zero chars to 32 payload
             // chars before the checksum.
-            string ret = "" + (Char)o1 + (Char)o2 + (Char)o3 + (Char)o4 + (Char)(Byte)(EnumIdozona)Idozona;
+            string ret = "" + (Char)o1 + (Char)o2 + (Char)o3 + (Char)o4 + (Char)(Byte)Idozona;
 
             for (int i = 0; i < 27; i++)
             {

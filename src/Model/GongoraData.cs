@@ -296,7 +296,7 @@ namespace CymeLio.Model
 			int csum = 0;
 			byte cc = 0;
 			foreach (var c in res) {
-				csum+=(byte)c;
+				csum+=c;
 				if (csum>=0x100) {csum-=0x100;cc++;}
 			}
 			res[266]=cc;res[267]=(byte)csum;
@@ -318,8 +318,7 @@ namespace CymeLio.Model
 
 		public static GongoraData DeSerialize(string s)
 		{
-			GongoraData data = EntityHelper.DeserializeEntityXml<GongoraData>(s);
-			return data;
+			return EntityHelper.DeserializeEntityXml<GongoraData>(s);
 		}
     }
 }

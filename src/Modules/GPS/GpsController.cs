@@ -83,7 +83,7 @@ namespace CymeLio.Modules.GPS
                     State = EnumState.Connecting;
                     // An empty send that only waits for any content; any return without an
                     // exception counts as connected.
-                    string reply =  device.SendBytesAndWaitForContent("", 10);
+                    device.SendBytesAndWaitForContent("", 10);
                     State = EnumState.Connected;
                     // Polling starts only after a successful probe; failures leave the timer
                     // stopped.

@@ -145,7 +145,7 @@ namespace CymeLio.Modules.HG
         /// </summary>
         public override string ReadChar
         {
-            get { return (((char)24)).ToString(); }
+            get { return ((char)24).ToString(); }
         }
 
         /// <summary>
@@ -234,9 +234,9 @@ namespace CymeLio.Modules.HG
                     Comment = "";
                     // The sync byte goes out first and its reply is not used. Only after that are
                     // the settings sent.
-                    string sync = device.SendBytesAndWaitForContent(((char)0x88).ToString(), 100);
+                    device.SendBytesAndWaitForContent(((char)0x88).ToString(), 100);
                     string tmpWrite = Data.CreateDataString();
-                    String writeOk = device.SendBytesAndWaitForContent(tmpWrite, 500);
+                    device.SendBytesAndWaitForContent(tmpWrite, 500);
                     String veracity = device.SendBytesAndWaitForContent(ReadChar, 500);
                     // Only the first 25 characters of the sent and read-back strings are compared.
                     // Any difference, or a shorter read-back, means WriteError.
