@@ -66,15 +66,15 @@ namespace CymeLio.Modules.GPS
             connect(4800);
         }
 
-        private void connect(int boudrate)
+        private void connect(int rate)
         {
             // Writes the field, not the property, so the text box is not told the text was cleared
             // until the next timer append.
             serialPortText = "";
             // The port rate is set before the probe thread starts, so the probe and later timer
             // reads use the chosen rate.
-            device.SetBaudRate(boudrate);
-            baudrate = boudrate;
+            device.SetBaudRate(rate);
+            baudrate = rate;
             System.Threading.Thread t = new System.Threading.Thread(() =>
             {
                 try

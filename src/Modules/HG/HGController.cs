@@ -235,12 +235,12 @@ namespace CymeLio.Modules.HG
                     // The sync byte goes out first and its reply is not used. Only after that are
                     // the settings sent.
                     device.SendBytesAndWaitForContent(((char)0x88).ToString(), 100);
-                    string tmpWrite = Data.CreateDataString();
-                    device.SendBytesAndWaitForContent(tmpWrite, 500);
+                    string outData = Data.CreateDataString();
+                    device.SendBytesAndWaitForContent(outData, 500);
                     String veracity = device.SendBytesAndWaitForContent(ReadChar, 500);
                     // Only the first 25 characters of the sent and read-back strings are compared.
                     // Any difference, or a shorter read-back, means WriteError.
-                    if (veracity.Length >= 25 && tmpWrite.Substring(0, 25) == veracity.Substring(0, 25))
+                    if (veracity.Length >= 25 && outData.Substring(0, 25) == veracity.Substring(0, 25))
                     {
                         State = EnumState.Connected;
                     }
@@ -339,7 +339,7 @@ namespace CymeLio.Modules.HG
         {
             if (!IsConnected)
                 return;
-            Thread trialThread = new Thread(new ThreadStart(() =>
+            Thread onThread = new Thread(new ThreadStart(() =>
             {
                 State = EnumState.On;
                 try
@@ -364,14 +364,14 @@ namespace CymeLio.Modules.HG
                     Control.showError(ex.ToString());
                 }
             }));
-            trialThread.Start();
+            onThread.Start();
         }
         public void Off()
         {
             if (!IsConnected)
                 return;
             State = EnumState.Off;
-            Thread trialThread = new Thread(new ThreadStart(() =>
+            Thread offThread = new Thread(new ThreadStart(() =>
             {
                 try
                 {
@@ -395,13 +395,13 @@ namespace CymeLio.Modules.HG
                     Control.showError(ex.ToString());
                 }
             }));
-            trialThread.Start();
+            offThread.Start();
         }
         public void ObserveOn()
         {
             if (!IsConnected)
                 return;
-            Thread trialThread = new Thread(new ThreadStart(() =>
+            Thread observeOnThread = new Thread(new ThreadStart(() =>
             {
                 State = EnumState.ObserveOn;
                 try
@@ -426,14 +426,14 @@ namespace CymeLio.Modules.HG
                     Control.showError(ex.ToString());
                 }
             }));
-            trialThread.Start();
+            observeOnThread.Start();
         }
         public void ObserveOff()
         {
             if (!IsConnected)
                 return;
             State = EnumState.ObserveOff;
-            Thread trialThread = new Thread(new ThreadStart(() =>
+            Thread observeOffThread = new Thread(new ThreadStart(() =>
             {
                 try
                 {
@@ -457,7 +457,7 @@ namespace CymeLio.Modules.HG
                     Control.showError(ex.ToString());
                 }
             }));
-            trialThread.Start();
+            observeOffThread.Start();
         }
         /// <summary>
         /// If observation is on, the observe byte is sent again, with a 100 ms pause, before the
@@ -469,7 +469,7 @@ namespace CymeLio.Modules.HG
                 return;
             State = EnumState.Measure;
             IsInProgress = true;
-            Thread trialThread = new Thread(new ThreadStart(() =>
+            Thread measureThread = new Thread(new ThreadStart(() =>
             {
                 try
                 {
@@ -533,7 +533,7 @@ namespace CymeLio.Modules.HG
                     Control.showError(ex.ToString());
                 }
             }));
-            trialThread.Start();
+            measureThread.Start();
         }
 
         /// <summary>
