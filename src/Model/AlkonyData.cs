@@ -42,7 +42,7 @@ namespace CymeLio.Model
         }
 
         // Kongató beállítások
-        // Idõszámítás beállítás (téli-nyári / csak téli / csak nyári)
+        // Időszámítás beállítás (téli-nyári / csak téli / csak nyári)
         private EnumIdoszamitas idoszamitas = EnumIdoszamitas.TeliNyari;
         public EnumIdoszamitas Idoszamitas
         {
@@ -76,7 +76,7 @@ namespace CymeLio.Model
             }
         }
 
-        // Ország része (keleti / nyugati / középsõ)
+        // Ország része (keleti / nyugati / középső)
         private EnumCountrySide orszagresz = EnumCountrySide.Nyugat;
         public EnumCountrySide Orszagresz
         {
@@ -97,7 +97,7 @@ namespace CymeLio.Model
             }
         }
 
-        // Bekapcsolás idõpontja (napnyugta / fix)
+        // Bekapcsolás időpontja (napnyugta / fix)
         private EnumBekapcsolasIdopontja bekapcsolas = EnumBekapcsolasIdopontja.Napnyugta;
         public Boolean BekapcsolasNemNapnyugta
         {
@@ -133,7 +133,7 @@ namespace CymeLio.Model
             }
         }
 
-        // Kikapcsolás idõpontja (napkelte / fix)
+        // Kikapcsolás időpontja (napkelte / fix)
         private EnumKikapcsolasIdopontja kikapcsolas = EnumKikapcsolasIdopontja.Napkelte;
         public Boolean KikapcsolasNemNapkelte
         {
@@ -166,7 +166,7 @@ namespace CymeLio.Model
             }
         }
 
-        // Be idõpontja
+        // Be időpontja
         private int beOra = 19;
         public int BeOra
         {
@@ -217,7 +217,7 @@ namespace CymeLio.Model
             }
         }
 
-        // Ki idõpontja
+        // Ki időpontja
         private int kiOra = 6;
         public int KiOra
         {
@@ -266,7 +266,7 @@ namespace CymeLio.Model
             }
         }
 
-        // Idõzóna
+        // Időzóna
         private EnumIdozona idozona = EnumIdozona.UTC1;
         public EnumIdozona Idozona
         {
@@ -395,7 +395,7 @@ namespace CymeLio.Model
             Byte beOrPerc = (Byte)s[3];
             Byte kiOrPerc = (Byte)s[4];
 
-            // Kikapcsolás fix idõpont - 1100 0000
+            // Kikapcsolás fix időpont - 1100 0000
             if (data >= 192)
             {
                 // Bits 7-6 of the flag byte are tested as a threshold, not a mask: any value of
@@ -407,7 +407,7 @@ namespace CymeLio.Model
             else
                 Kikapcsolas = EnumKikapcsolasIdopontja.Napkelte;
 
-            // Bekapcsolás fix idõpont - 0011 0000
+            // Bekapcsolás fix időpont - 0011 0000
             if (data >= 48)
             {
                 // After the 192 is removed, a value of 48 or more means fixed switch-on. For
@@ -418,7 +418,7 @@ namespace CymeLio.Model
             else
                 Bekapcsolas = EnumBekapcsolasIdopontja.Napnyugta;
 
-            // Országrész idõpont - 0000 0011
+            // Országrész időpont - 0000 0011
             if (data == 2)
                 Orszagresz = EnumCountrySide.Nyugat;
             else if (data == 1)
@@ -426,7 +426,7 @@ namespace CymeLio.Model
             else
                 Orszagresz = EnumCountrySide.Kozep;
 
-            // Idõszámítás - 1100 0000
+            // Időszámítás - 1100 0000
             Idoszamitas = EnumIdoszamitas.TeliNyari;
             // Only the exact values 64 and 128 pick a single mode. Any other byte, including one
             // with both bits set, leaves the alternating default.

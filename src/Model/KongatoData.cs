@@ -28,7 +28,7 @@ namespace CymeLio.Model
         {
         }
         #endregion
-        #region Alap¾llapot
+        #region Alapállapot
         private string version;
         private byte ejszakaElsoOraja;
         private byte nappalElsoOraja;
@@ -558,7 +558,7 @@ namespace CymeLio.Model
             }
             res += ((char)DeviceHelper.FromBinary(felreveres)) + "";
             res += ((char)(HarangFelreverKI/50)) + "";
-            // Pads the payload to a fixed length of 33 characters before the checksum.
+            // Pads the payload to a fixed length of 32 characters before the checksum.
             for (int i = 0; i < 19; i++)
                 res += "\0";
             // Two-byte checksum: size counts the 256-wraps and count holds the remainder. For
@@ -575,7 +575,7 @@ namespace CymeLio.Model
                     size += 1;
                 }
             }
-            // High byte first, then low byte; the total length is 35.
+            // High byte first, then low byte; the total length is 34.
             res += ((char)size) + "";
             res += ((char)(count)) + "";
             return res;
